@@ -1,0 +1,7 @@
+namespace LordeTix.Server.Plugin
+{
+    class MyConstants
+    {
+        public const string PluginName = "Plugin";
+    }
+}
