@@ -87,18 +87,8 @@ namespace LordeTix.Server.Plugin.Tests
         [InlineData("Sagede.Stubs", "Die Erweiterung Sagede.Stubs wurde nicht geladen!")]
         public void UnknownPluginOrDllWithoutPluginFailsAndIsLogged(string service, string logLine)
         {
-            var log = new StringWriter();
-            TextWriter error = Console.Error;
-            Console.SetError(log);
-            try
-            {
-                Assert.False(Execute(service).Successfull);
-            }
-            finally
-            {
-                Console.SetError(error);
-            }
-            Assert.Contains("LordeTix.AppServerPlugin: " + logLine, log.ToString());
+            string log = TraceLogTests.CaptureLog(() => Assert.False(Execute(service).Successfull));
+            Assert.Contains("LordeTix.AppServerPlugin: " + logLine, log);
         }
 
         [Fact]

@@ -7,24 +7,33 @@ namespace LordeTix.Server.Plugin.Tests
 {
     public class TraceLogTests
     {
-        [Fact]
-        public void WritesToServerLog()
+        internal static string CaptureLog(Action action)
         {
             var log = new StringWriter();
             TextWriter error = Console.Error;
             Console.SetError(log);
             try
             {
-                TraceLog.LogVerbose("Aufruf {0} von {1}", 1, "Test");
-                TraceLog.LogError("Fehler {0}", "A");
-                TraceLog.LogException(new InvalidOperationException("außen", new ArgumentException("innen")));
-                TraceLog.LogTime("Messung", Stopwatch.GetTimestamp());
+                action();
             }
             finally
             {
                 Console.SetError(error);
             }
-            string[] lines = log.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            return log.ToString();
+        }
+
+        [Fact]
+        public void WritesToServerLog()
+        {
+            string log = CaptureLog(() =>
+            {
+                TraceLog.LogVerbose("Aufruf {0} von {1}", 1, "Test");
+                TraceLog.LogError("Fehler {0}", "A");
+                TraceLog.LogException(new InvalidOperationException("außen", new ArgumentException("innen")));
+                TraceLog.LogTime("Messung", Stopwatch.GetTimestamp());
+            });
+            string[] lines = log.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal("VERBOSE LordeTix.AppServerPlugin: Aufruf 1 von Test", lines[0]);
             Assert.Equal("ERROR LordeTix.AppServerPlugin: Fehler A", lines[1]);
             Assert.StartsWith("ERROR LordeTix.AppServerPlugin: außen,", lines[2]);
