@@ -33,9 +33,9 @@ namespace LordeTix.Server.Plugin.Tests
             return new Dictionary<string, object> { ["a"] = 2, ["b"] = "3" };
         }
 
-        private ActionResult Execute(string service, string mode = "Summe", Dictionary<string, object> variables = null)
+        private ActionResult Execute(string service, string mode = "Summe")
         {
-            return _service.Execute(service, "cfg", mode, "<x/>", variables ?? Variables(), null);
+            return _service.Execute(service, "cfg", mode, "<x/>", Variables(), null);
         }
 
         [Fact]
