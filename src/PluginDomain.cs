@@ -22,6 +22,8 @@ namespace LordeTix.Server.Plugin
 
         private static PluginDomain _singleInstance;
 
+        private readonly object _pluginsLock = new object();
+
         public PluginDomain(string sPluginDomain = "")
         {
             _pluginDomain = sPluginDomain;
@@ -85,8 +87,9 @@ namespace LordeTix.Server.Plugin
                             serverPlugin = (IServerPlugin)Activator.CreateInstance(type);
                         }
                     }
-                    catch
+                    catch (Exception exception)
                     {
+                        TraceLog.LogException(exception);
                         serverPlugin = null;
                     }
                 }
@@ -125,6 +128,7 @@ namespace LordeTix.Server.Plugin
 
                 if (reinit)
                 {
+                    _plugins = new Dictionary<string, IServerPlugin>();
                     InitAppDomain();
                 }
             }
@@ -156,16 +160,19 @@ namespace LordeTix.Server.Plugin
                 }
 
                 IServerPlugin plugini = null;
-                if (_plugins.ContainsKey(service))
+                lock (_pluginsLock)
                 {
-                    plugini = _plugins[service];
-                }
-                else
-                {
-                    plugini = LoadPlugin(service);
-                    if (plugini != null)
+                    if (_plugins.ContainsKey(service))
                     {
-                        _plugins.Add(service, plugini);
+                        plugini = _plugins[service];
+                    }
+                    else
+                    {
+                        plugini = LoadPlugin(service);
+                        if (plugini != null)
+                        {
+                            _plugins.Add(service, plugini);
+                        }
                     }
                 }
 
@@ -175,8 +182,11 @@ namespace LordeTix.Server.Plugin
                 }
                 else
                 {
-                    if (!_plugins.ContainsKey(service))
-                        TraceLog.LogError("Plugin " + service + " nicht gefunden!");
+                    lock (_pluginsLock)
+                    {
+                        if (!_plugins.ContainsKey(service))
+                            TraceLog.LogError("Plugin " + service + " nicht gefunden!");
+                    }
                     return false;
                 }
             }
