@@ -159,26 +159,26 @@ namespace LordeTix.Server.Plugin
                     return false;
                 }
 
-                IServerPlugin plugini = null;
+                IServerPlugin plugin = null;
                 lock (_pluginsLock)
                 {
                     if (_plugins.ContainsKey(service))
                     {
-                        plugini = _plugins[service];
+                        plugin = _plugins[service];
                     }
                     else
                     {
-                        plugini = LoadPlugin(service);
-                        if (plugini != null)
+                        plugin = LoadPlugin(service);
+                        if (plugin != null)
                         {
-                            _plugins.Add(service, plugini);
+                            _plugins.Add(service, plugin);
                         }
                     }
                 }
 
-                if (plugini != null)
+                if (plugin != null)
                 {
-                    return plugini.Excute(mandant, config, mode, args, variables, data, ref result, ref results);
+                    return plugin.Excute(mandant, config, mode, args, variables, data, ref result, ref results);
                 }
                 else
                 {

@@ -37,9 +37,9 @@ namespace LordeTix.Server.Plugin
 
                     if (success)
                     {
-                        Dictionary<string, object> variables2 = null;
-                        success = PluginDomain.Instance.ExecutePlugin(ServiceContext.Current.Mandant, service, config, mode, args, variables, data, ref resultString, ref variables2);
-                        result.Variables = variables2;
+                        Dictionary<string, object> resultVariables = null;
+                        success = PluginDomain.Instance.ExecutePlugin(ServiceContext.Current.Mandant, service, config, mode, args, variables, data, ref resultString, ref resultVariables);
+                        result.Variables = resultVariables;
                     }
                     result.Successfull = success;
                     result.Result = resultString;
