@@ -29,8 +29,7 @@ namespace LordeTix.Server.Plugin
             _pluginDomain = sPluginDomain;
             _plugins = new Dictionary<string, IServerPlugin>();
             InitAppDomain();
-            string codeBase = Assembly.GetExecutingAssembly().Location;
-            _appDir = Path.GetDirectoryName(codeBase);
+            _appDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
 
         private void InitAppDomain()
